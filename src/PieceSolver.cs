@@ -1,4 +1,4 @@
-#define DEBUG
+#undef DEBUG
 
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ public sealed partial class PieceSolver
         {
             return 1;
         }
-        ListUtil.Sort(listOfUnfilledCells);
+        listShuffler.Shuffle(listOfUnfilledCells);
 
         Debug.WriteLine(StringResolver.GetString(-1671102164) + listOfUnfilledCells.Count);
 
@@ -90,14 +90,14 @@ public sealed partial class PieceSolver
             //try all possibilities
             PieceSolver tmpSrcBoard = this.Clone();
             List<int> listPossibilities = dicOfListsPosibilities[lowestPosibilities];
-            ListUtil.Sort(listPossibilities);
+            listShuffler.Shuffle(listPossibilities);
             foreach (int possibility in listPossibilities)
             {
                 // Each guess runs on its own clone so that a failed candidate leaves this board
                 // untouched.
                 PieceSolver tmpSudoku = this.Clone();
                 Debug.WriteLine(StringResolver.GetString(-1671102184) + lowestPosibilities.row + StringResolver.GetString(-1671101769) + lowestPosibilities.col + StringResolver.GetString(-1671101784));
-                tmpSudoku[lowestPosibilities.row, lowestPosibilities.col].setValue(possibility);
+                tmpSudoku[lowestPosibilities.row, lowestPosibilities.col].Value(possibility);
                 turnsFound += tmpSudoku.backtrackSolver(solutions);
                 // The branch's own recursion leaves a completed board in the clone when it found a
                 // solution.
@@ -133,7 +133,7 @@ public sealed partial class PieceSolver
             if (listPossibilites.Count == 1)
             {
                 Debug.WriteLine(StringResolver.GetString(-1671102005) + listItem.row + StringResolver.GetString(-1671101769) + listItem.col + StringResolver.GetString(-1671101784));
-                srcBoard[listItem.row, listItem.col].setValue(listPossibilites[0]);
+                srcBoard[listItem.row, listItem.col].Value(listPossibilites[0]);
                 listOfUnfilledCells.RemoveAt(index);
             }
             else if (listPossibilites.Count == 0)
@@ -170,18 +170,18 @@ public sealed partial class PieceSolver
             {
                 if (horizontal == true)
                 {
-                    if (srcBoard[line, lineCounter].getValue() != 0)
+                    if (srcBoard[line, lineCounter].Value() != 0)
                     {
                         // 0 marks an empty cell. Removing a value that is already gone does
                         // nothing.
-                        listPossibilites.Remove(srcBoard[line, lineCounter].getValue());
+                        listPossibilites.Remove(srcBoard[line, lineCounter].Value());
                     }
                 }
                 else
                 {
-                    if (srcBoard[lineCounter, line].getValue() != 0)
+                    if (srcBoard[lineCounter, line].Value() != 0)
                     {
-                        listPossibilites.Remove(srcBoard[lineCounter, line].getValue());
+                        listPossibilites.Remove(srcBoard[lineCounter, line].Value());
                     }
                 }
 
@@ -199,7 +199,7 @@ public sealed partial class PieceSolver
                         if (isPossibleValue(listPossibilites[0], listItem))
                         {
                             Debug.WriteLine((horizontal ? StringResolver.GetString(-1671102203) : StringResolver.GetString(-1671102135)) + listItem.row + StringResolver.GetString(-1671101769) + listItem.col + StringResolver.GetString(-1671101784));
-                            srcBoard[listItem.row, listItem.col].setValue(listPossibilites[0]);
+                            srcBoard[listItem.row, listItem.col].Value(listPossibilites[0]);
                             // Removing from the list inside foreach would throw on the next step,
                             // so the loop must break right after. This also means at most one cell
                             // per line is filled in each pass.
@@ -250,9 +250,9 @@ public sealed partial class PieceSolver
                     int xCounter = xPos;
                     while (xCounter < xPos + (boardRegionSize.col))
                     {
-                        if (srcBoard[yCounter, xCounter].getValue() != 0)
+                        if (srcBoard[yCounter, xCounter].Value() != 0)
                         {
-                            region.Remove(srcBoard[yCounter, xCounter].getValue());
+                            region.Remove(srcBoard[yCounter, xCounter].Value());
                         }
 
                         xCounter++;
@@ -270,7 +270,7 @@ public sealed partial class PieceSolver
                             if (isPossibleValue(region[0], listItem) == true)
                             {
                                 Debug.WriteLine(StringResolver.GetString(-1671102069) + listItem.row + StringResolver.GetString(-1671101769) + listItem.col + StringResolver.GetString(-1671101784));
-                                srcBoard[listItem.row, listItem.col].setValue(region[0]);
+                                srcBoard[listItem.row, listItem.col].Value(region[0]);
                                 // Same as for lines: the break right after Remove keeps the
                                 // foreach valid, and at most one cell per region is filled in each
                                 // pass.
