@@ -1,0 +1,50 @@
+internal static partial class AssemblyFingerprint
+{
+    private sealed partial class FingerprintCache
+    {
+        internal long jr()
+        {
+            return ((long)high << 32) | (uint)low;
+        }
+
+        internal void jr(long value)
+        {
+            low = (int)value;
+            high = (int)(value >> 32);
+        }
+    }
+
+    private sealed partial class ProbeAlpha
+    {
+        internal static int jw()
+        {
+            return GetMetadataToken(typeof(ProbeBeta));
+        }
+    }
+
+    private sealed partial class ProbeEpsilon
+    {
+        internal static int ka()
+        {
+            return GetMetadataToken(typeof(ProbeDelta));
+        }
+    }
+
+    private static class ag
+    {
+        internal static int jt(int left, int right)
+        {
+            return left ^ right;
+        }
+
+        internal static int ju(int left, int right)
+        {
+            return left + right;
+        }
+
+        internal static int jv(int left, int right)
+        {
+            return left - right;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+internal interface ISequenceBase<T>
+{
+    ICursor<T> GetEnumerator();
+}
