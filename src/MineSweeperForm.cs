@@ -15,6 +15,8 @@ internal sealed class MineSweeperForm : Form
 
     private const int RegionSize = 3;
 
+    private const int BoardSide = 2 * BoardMargin + BoardSize * CellSize;
+
     internal readonly ToolStripMenuItem newGameItem = new ToolStripMenuItem("New game");
 
     internal readonly ToolStripMenuItem solveItem = new ToolStripMenuItem("Solve");
@@ -55,7 +57,7 @@ internal sealed class MineSweeperForm : Form
         Controls.Add(status);
         Controls.Add(menu);
         MainMenuStrip = menu;
-        ClientSize = new Size(BoardSide(), BoardSide());
+        ClientSize = new Size(BoardSide, BoardSide);
 
         newGameItem.Click += NewGameClick;
         solveItem.Click += SolveClick;
@@ -74,12 +76,7 @@ internal sealed class MineSweeperForm : Form
     protected override void OnLoad(EventArgs e)
     {
         base.OnLoad(e);
-        ClientSize = new Size(BoardSide(), ClientSize.Height + BoardSide() - boardBox.Height);
-    }
-
-    private static int BoardSide()
-    {
-        return 2 * BoardMargin + BoardSize * CellSize;
+        ClientSize = new Size(BoardSide, ClientSize.Height + BoardSide - boardBox.Height);
     }
 
     internal PieceSolver Board()
@@ -243,8 +240,8 @@ internal sealed class MineSweeperForm : Form
             for (int line = 0; line <= BoardSize; line += RegionSize)
             {
                 int offset = BoardMargin + line * CellSize;
-                graphics.DrawLine(thick, offset, BoardMargin, offset, BoardSide() - BoardMargin);
-                graphics.DrawLine(thick, BoardMargin, offset, BoardSide() - BoardMargin, offset);
+                graphics.DrawLine(thick, offset, BoardMargin, offset, BoardSide - BoardMargin);
+                graphics.DrawLine(thick, BoardMargin, offset, BoardSide - BoardMargin, offset);
             }
         }
     }

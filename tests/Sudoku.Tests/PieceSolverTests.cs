@@ -11,7 +11,7 @@ public class PieceSolverTests
     /// <summary>
     /// Fills a board from 81 digits, row by row; 0 is an empty cell.
     /// </summary>
-    internal static PieceSolver Board(string digits)
+    private static PieceSolver Board(string digits)
     {
         PieceSolver board = new PieceSolver();
         for (int index = 0; index < 81; index++)
