@@ -38,9 +38,8 @@ public sealed partial class PieceSolver
     /// </summary>
     public PieceSolver Clone()
     {
-        PieceSolver clone = new PieceSolver();
-        clone.randomGenerator = randomGenerator;
-        clone.listShuffler = listShuffler;
+        PieceSolver clone = (PieceSolver)MemberwiseClone();
+        clone.srcBoard = new CellState[boardSize.row, boardSize.col];
         for (int row = 0; row < boardSize.row; row++)
         {
             for (int col = 0; col < boardSize.col; col++)
