@@ -66,7 +66,7 @@ internal sealed class MineSweeperForm : Form
         boardBox.MouseDown += BoardMouseDown;
         KeyDown += BoardKeyDown;
 
-        NewGame();
+        NewGameClick(this, EventArgs.Empty);
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ internal sealed class MineSweeperForm : Form
         return board;
     }
 
-    private void NewGame()
+    private void NewGameClick(object sender, EventArgs e)
     {
         board = PieceSolver.createPuzzle();
         selected = null;
@@ -110,11 +110,6 @@ internal sealed class MineSweeperForm : Form
         }
         solution.solve(1);
         return solution;
-    }
-
-    private void NewGameClick(object sender, EventArgs e)
-    {
-        NewGame();
     }
 
     private void SolveClick(object sender, EventArgs e)
