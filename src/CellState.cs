@@ -119,16 +119,21 @@ public sealed class CellState
     }
 
     /// <summary>
-    /// Compares only the value. Lock state and candidates are ignored.
+    /// Compares only the value. Lock state and candidates are ignored. Null equals only null.
     /// </summary>
     public static bool operator ==(CellState item1, CellState item2)
     {
+        if ((object)item1 == null || (object)item2 == null)
+        {
+            return (object)item1 == (object)item2;
+        }
+
         return item1.value == item2.value;
     }
 
     public static bool operator !=(CellState item1, CellState item2)
     {
-        return item1.value != item2.value;
+        return !(item1 == item2);
     }
 
     public override bool Equals(object obj)
@@ -143,11 +148,11 @@ public sealed class CellState
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return value.GetHashCode();
     }
 
     public override string ToString()
     {
-        return StringResolver.GetString(-1671102365) + value + StringResolver.GetString(-1671102383) + candidates.ToString();
+        return StringResolver.GetString(-1671102365) + value + StringResolver.GetString(-1671102383) + string.Join(",", candidates);
     }
 }

@@ -56,6 +56,11 @@ public class CellStateTests
         entered.ToggleCandidate(0);
 
         Assert.True(given == entered);
+        Assert.Equal(given.GetHashCode(), entered.GetHashCode());
+        CellState none = null;
+        Assert.False(given == none);
+        Assert.True(none != given);
+        Assert.True(none == null);
         entered.Value(5);
         Assert.True(given != entered);
     }
