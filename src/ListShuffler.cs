@@ -11,8 +11,8 @@ public sealed class ListShuffler
 		{
 			T item = _SB[i];
 			_SB.RemoveAt(i);
-			// Count excludes the removed item; with one item, Next(0) returns 0.
-			_SB.Insert(_random.Next(_SB.Count), item);
+			// Inserts among the first i + 1 places, so those items stay in uniformly random order.
+			_SB.Insert(_random.Next(i + 1), item);
 		}
 	}
 }
