@@ -1,10 +1,13 @@
+using System.Collections;
+using System.Collections.Generic;
+
 internal static class Sequences
 {
     /// <summary>
     /// Yields its Current value a few times. The state follows an iterator's: -2 before
     /// GetEnumerator, 0 before the first MoveNext, -1 once finished.
     /// </summary>
-    internal sealed class RepeatingSequence : ISequenceBase<int>, ICursor<int>
+    internal sealed class RepeatingSequence : IEnumerable<int>, IEnumerator<int>
     {
         private const int RunLength = 4;
 
@@ -17,7 +20,7 @@ internal static class Sequences
 
         public int Current { get; set; }
 
-        public ICursor<int> GetEnumerator()
+        public IEnumerator<int> GetEnumerator()
         {
             if (state == -2)
             {
@@ -26,6 +29,11 @@ internal static class Sequences
             }
 
             return new RepeatingSequence(0) { Current = Current };
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public bool MoveNext()
@@ -40,14 +48,9 @@ internal static class Sequences
             return true;
         }
 
-        public int ax()
+        object IEnumerator.Current
         {
-            return Current;
-        }
-
-        object ISequenceCursor.Current()
-        {
-            return Current;
+            get { return Current; }
         }
 
         public void Reset()
@@ -55,7 +58,7 @@ internal static class Sequences
             state = 0;
         }
 
-        public void Release()
+        public void Dispose()
         {
             state = -1;
         }

@@ -228,17 +228,17 @@ internal static partial class StringResolver
                 int step = -1159262335 - num - num2;
                 int mixed = key;
 
-                // Stirs the key through a repeating sequence. The cursor is released in finally
+                // Stirs the key through a repeating sequence. The cursor is disposed in finally
                 // even if iteration throws.
-                ICursor<int> cursor = ((ISequenceBase<int>)new Sequences.RepeatingSequence((num ^ 1193742610) + num2)
+                IEnumerator<int> cursor = (new Sequences.RepeatingSequence((num ^ 1193742610) + num2)
                 {
                     Current = mixed
                 }).GetEnumerator();
                 try
                 {
-                    while (((ISequenceCursor)cursor).MoveNext())
+                    while (cursor.MoveNext())
                     {
-                        int item = cursor.ax();
+                        int item = cursor.Current;
                         mixed ^= item - step;
                         step -= 3 + mixed >> 8;
                     }
@@ -247,7 +247,7 @@ internal static partial class StringResolver
                 {
                     if (cursor != null)
                     {
-                        ((IReleasable)cursor).Release();
+                        cursor.Dispose();
                     }
                 }
 

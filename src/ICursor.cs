@@ -1,7 +1,0 @@
-/// <summary>
-/// Typed cursor. ax is the item the cursor stands on.
-/// </summary>
-internal interface ICursor<T> : ISequenceCursor, IReleasable
-{
-    T ax();
-}

@@ -1,4 +1,0 @@
-internal interface ISequenceBase<T>
-{
-    ICursor<T> GetEnumerator();
-}
