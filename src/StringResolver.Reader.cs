@@ -4,12 +4,12 @@ internal static partial class StringResolver
 {
     private sealed partial class ResourceStreamReader
     {
-        internal Stream iy()
+        internal Stream BaseStream()
         {
             return stream;
         }
 
-        internal void iz()
+        internal void Close()
         {
             stream.Close();
         }
@@ -17,7 +17,7 @@ internal static partial class StringResolver
         /// <summary>
         /// Reads a little-endian short.
         /// </summary>
-        internal short kj()
+        internal short ReadInt16()
         {
             stream.Read(buffer, 0, 2);
             return (short)(buffer[0] | (buffer[1] << 8));
@@ -26,13 +26,13 @@ internal static partial class StringResolver
         /// <summary>
         /// Reads a little-endian int.
         /// </summary>
-        internal int kk()
+        internal int ReadInt32()
         {
             stream.Read(buffer, 0, 4);
             return buffer[0] | (buffer[1] << 8) | (buffer[2] << 16) | (buffer[3] << 24);
         }
 
-        internal byte[] km(int count)
+        internal byte[] ReadBytes(int count)
         {
             byte[] data = new byte[count];
             stream.Read(data, 0, count);

@@ -202,14 +202,14 @@ internal static partial class StringResolver
 
                 // A nonzero value means one shared mask for all entries. Zero means a mask length
                 // follows, where -1 says each entry stores its own.
-                short sharedKeyLength = (short)(reader.kj() ^ (short)~-~-(-~~-(-~~(1465382537 - num + num2))));
+                short sharedKeyLength = (short)(reader.ReadInt16() ^ (short)~-~-(-~~-(-~~(1465382537 - num + num2))));
                 if (sharedKeyLength == 0)
                 {
-                    keyLength = (short)(reader.kj() ^ (short)~-~-(-~~-~(-1193759362 ^ num ^ num2)));
+                    keyLength = (short)(reader.ReadInt16() ^ (short)~-~-(-~~-~(-1193759362 ^ num ^ num2)));
                 }
                 else
                 {
-                    sharedKey = reader.km(sharedKeyLength);
+                    sharedKey = reader.ReadBytes(sharedKeyLength);
                 }
 
                 AssemblyName name = GetAssemblyName(executingAssembly);
@@ -286,7 +286,7 @@ internal static partial class StringResolver
             // elsewhere.
             int position = id ^ (576283400 + num ^ num2) ^ key;
             position ^= -991110973 - num + num2;
-            reader.iy().Position = position;
+            reader.BaseStream().Position = position;
             byte[] mask;
             if (sharedKey != null)
             {
@@ -297,7 +297,7 @@ internal static partial class StringResolver
                 short maskLength;
                 if (keyLength == -1)
                 {
-                    maskLength = (short)(reader.kj() ^ (num ^ -1193843581) - num2 ^ position);
+                    maskLength = (short)(reader.ReadInt16() ^ (num ^ -1193843581) - num2 ^ position);
                 }
                 else
                 {
@@ -310,7 +310,7 @@ internal static partial class StringResolver
                 }
                 else
                 {
-                    mask = reader.km(maskLength);
+                    mask = reader.ReadBytes(maskLength);
                     // Byte i of the mask is XORed with byte (i mod 4) of seed. For example, i = 5
                     // uses bits 8..15.
                     for (int i = 0; i != mask.Length; i++)
@@ -321,11 +321,11 @@ internal static partial class StringResolver
             }
             // A header equal to this marker means the entry is a 4-byte reference to another id,
             // not text.
-            int header = reader.kk() ^ position ^ -~~-(-~-~~(1134690786 - num + num2)) ^ key;
+            int header = reader.ReadInt32() ^ position ^ -~~-(-~-~~(1134690786 - num + num2)) ^ key;
 
             if (header == (num ^ -1193742608) - num2)
             {
-                byte[] reference = reader.km(4);
+                byte[] reference = reader.ReadBytes(4);
                 id = -1416527425 - num ^ num2 ^ key;
                 // Reference bytes are assembled in order 2, 0, 3, 1 from least significant.
                 id = (reference[2] | (reference[3] << 16) | (reference[0] << 8) | (reference[1] << 24)) ^ -id;
@@ -344,7 +344,7 @@ internal static partial class StringResolver
             bool skipCache = (header & num + -928487726 - num2) != 0;
             header &= -1222176499 ^ num ^ num2;
 
-            byte[] data = reader.km(header);
+            byte[] data = reader.ReadBytes(header);
             // Decoding reads mask bytes 0, 1 and 2.
             byte first = mask[1];
             int length = data.Length;
@@ -432,7 +432,7 @@ internal static partial class StringResolver
                 // miss rebuilds them.
                 if (cache.Count == (-1193742384 ^ num) - num2)
                 {
-                    reader.iz();
+                    reader.Close();
                     reader = null;
                     sharedKey = null;
                     publicKeyToken = null;
