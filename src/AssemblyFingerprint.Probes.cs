@@ -2,12 +2,12 @@ internal static partial class AssemblyFingerprint
 {
     private sealed partial class FingerprintCache
     {
-        internal long jr()
+        internal long Value()
         {
             return ((long)high << 32) | (uint)low;
         }
 
-        internal void jr(long value)
+        internal void Value(long value)
         {
             low = (int)value;
             high = (int)(value >> 32);
@@ -16,7 +16,7 @@ internal static partial class AssemblyFingerprint
 
     private sealed partial class ProbeAlpha
     {
-        internal static int jw()
+        internal static int ProbeToken()
         {
             return GetMetadataToken(typeof(ProbeBeta));
         }
@@ -24,7 +24,7 @@ internal static partial class AssemblyFingerprint
 
     private sealed partial class ProbeEpsilon
     {
-        internal static int ka()
+        internal static int ProbeToken()
         {
             return GetMetadataToken(typeof(ProbeDelta));
         }

@@ -26,7 +26,7 @@ internal static partial class AssemblyFingerprint
         try
         {
             // Zero marks a fingerprint not yet computed. The result is stored under the lock.
-            fingerprint = cache.jr();
+            fingerprint = cache.Value();
             if (fingerprint == 0L)
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
@@ -53,7 +53,7 @@ internal static partial class AssemblyFingerprint
                 }
                 bytes.AddRange(Encoding.Unicode.GetBytes(name.Name));
                 int typeToken = GetMetadataToken(typeof(AssemblyFingerprint));
-                int probeToken = ProbeAlpha.jw();
+                int probeToken = ProbeAlpha.ProbeToken();
                 bytes.Add((byte)(typeToken >> 16));
                 bytes.Add((byte)(probeToken >> 24));
                 bytes.Add((byte)(typeToken >> 8));
@@ -78,7 +78,7 @@ internal static partial class AssemblyFingerprint
                 hash += hash << 30;
                 fingerprint = (long)hash;
                 fingerprint ^= -26594580446777974L;
-                cache.jr(fingerprint);
+                cache.Value(fingerprint);
             }
         }
         finally
@@ -137,7 +137,7 @@ internal static partial class AssemblyFingerprint
         /// </summary>
         internal FingerprintCache()
         {
-            jr(0L);
+            Value(0L);
         }
     }
 
@@ -146,7 +146,7 @@ internal static partial class AssemblyFingerprint
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static int ComputeSeed()
         {
-            return ag.jt(GetMetadataToken(typeof(SeedCalculator)), ag.jv(ag.ju(GetMetadataToken(typeof(ProbeEpsilon)), GetMetadataToken(typeof(ProbeAlpha))), ag.jv(GetMetadataToken(typeof(ProbeGamma)) ^ ~unchecked(-~-(-~~-~-~2048697202)), ProbeEpsilon.ka())));
+            return ag.jt(GetMetadataToken(typeof(SeedCalculator)), ag.jv(ag.ju(GetMetadataToken(typeof(ProbeEpsilon)), GetMetadataToken(typeof(ProbeAlpha))), ag.jv(GetMetadataToken(typeof(ProbeGamma)) ^ ~unchecked(-~-(-~~-~-~2048697202)), ProbeEpsilon.ProbeToken())));
         }
     }
 
