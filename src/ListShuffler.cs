@@ -5,14 +5,14 @@ public sealed class ListShuffler
 {
 	private Random _random = new Random();
 
-	public void Shuffle<T>(List<T> _SB)
+	public void Shuffle<T>(List<T> list)
 	{
-		for (int i = 0; i < _SB.Count; i++)
+		for (int i = 0; i < list.Count; i++)
 		{
-			T item = _SB[i];
-			_SB.RemoveAt(i);
+			T item = list[i];
+			list.RemoveAt(i);
 			// Inserts among the first i + 1 places, so those items stay in uniformly random order.
-			_SB.Insert(_random.Next(i + 1), item);
+			list.Insert(_random.Next(i + 1), item);
 		}
 	}
 }
