@@ -41,34 +41,34 @@ public sealed class CellState
     /// <summary>
     /// Clamps to 0..size. For size 9, 12 becomes 9 and -1 becomes 0.
     /// </summary>
-    public void Value(int count)
+    public void Value(int newValue)
     {
         if (!locked)
         {
-            if (count < 0)
+            if (newValue < 0)
             {
                 value = 0;
             }
-            else if (count > size)
+            else if (newValue > size)
             {
                 value = size;
             }
             else
             {
-                value = count;
+                value = newValue;
             }
         }
     }
 
     public bool[] CloneCandidates()
     {
-        bool[] value = new bool[candidates.Length];
+        bool[] copy = new bool[candidates.Length];
         for (int i = 0; i < candidates.Length; i++)
         {
-            value[i] = candidates[i];
+            copy[i] = candidates[i];
         }
 
-        return value;
+        return copy;
     }
 
     /// <summary>
