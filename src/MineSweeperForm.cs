@@ -104,7 +104,7 @@ internal sealed class MineSweeperForm : Form
             {
                 if (!solution[row, col].IsLocked())
                 {
-                    solution[row, col].Value(0);
+                    solution[row, col].Value((int)Slot.Empty);
                 }
             }
         }
@@ -139,7 +139,7 @@ internal sealed class MineSweeperForm : Form
                 {
                     right++;
                 }
-                else if (!cell.IsLocked() && cell.Value() != 0)
+                else if (!cell.IsLocked() && cell.Value() != (int)Slot.Empty)
                 {
                     wrong++;
                 }
@@ -183,7 +183,7 @@ internal sealed class MineSweeperForm : Form
         CellState cell = board[selected.row, selected.col];
         if (digit == 0 || e.KeyCode == Keys.Delete || e.KeyCode == Keys.Back)
         {
-            cell.Value(0);
+            cell.Value((int)Slot.Empty);
         }
         else if (digit > 0 && e.Shift)
         {
@@ -210,7 +210,7 @@ internal sealed class MineSweeperForm : Form
                 }
 
                 CellState cell = board[row, col];
-                if (cell.Value() != 0)
+                if (cell.Value() != (int)Slot.Empty)
                 {
                     graphics.DrawString(cell.Value().ToString(), cell.IsLocked() ? givenFont : digitFont, cell.IsLocked() ? Brushes.Black : Brushes.RoyalBlue, area, centered);
                 }

@@ -170,16 +170,15 @@ public sealed partial class PieceSolver
             {
                 if (horizontal == true)
                 {
-                    if (srcBoard[line, lineCounter].Value() != 0)
+                    if (srcBoard[line, lineCounter].Value() != (int)Slot.Empty)
                     {
-                        // 0 marks an empty cell. Removing a value that is already gone does
-                        // nothing.
+                        // Removing a value that is already gone does nothing.
                         listPossibilites.Remove(srcBoard[line, lineCounter].Value());
                     }
                 }
                 else
                 {
-                    if (srcBoard[lineCounter, line].Value() != 0)
+                    if (srcBoard[lineCounter, line].Value() != (int)Slot.Empty)
                     {
                         listPossibilites.Remove(srcBoard[lineCounter, line].Value());
                     }
@@ -250,7 +249,7 @@ public sealed partial class PieceSolver
                     int xCounter = xPos;
                     while (xCounter < xPos + (boardRegionSize.col))
                     {
-                        if (srcBoard[yCounter, xCounter].Value() != 0)
+                        if (srcBoard[yCounter, xCounter].Value() != (int)Slot.Empty)
                         {
                             region.Remove(srcBoard[yCounter, xCounter].Value());
                         }
